@@ -9,6 +9,8 @@ using UnityEngine;
 /// </summary>
 public class PictureInformation
 {
+    public enum Language { Korean, English, Jpan }
+
     public class ColorInfo
     {
         public Color32 Color { get; set; }

@@ -8,6 +8,8 @@ using UnityEngine.UI;
 /// </summary>
 public class SettingMgr : MonoSingleton<SettingMgr>
 {
+    public enum LanguageEnum { KOREA, ENGLISH, JAPAN }
+
     [SerializeField] private GameObject canvas;
     [SerializeField] private Toggle[] bgmToggles;
     [SerializeField] private SpriteSwap bgmSpriteSwap;

@@ -1,0 +1,8 @@
+public enum Floors
+{
+    FIRST,
+    SECOND,
+    THIRD,
+    FOURTH,
+    FINAL
+}
