@@ -286,7 +286,7 @@ public static class Host
     public static string Look()
     {
         var sb = new System.Text.StringBuilder();
-        foreach (GameObject go in Live().Where(g => g.transform is RectTransform))
+        foreach (GameObject go in Live().Where(g => g.transform is RectTransform && g.GetComponentsInParent<CanvasGroup>().All(c => c.alpha > 0)))
         {
             var parts = new List<string>();
             Text text = go.GetComponent<Text>();
