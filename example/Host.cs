@@ -114,7 +114,8 @@ public static class Host
         Selectable target = Find(name).Skip(nth - 1).FirstOrDefault();
         Graphic top = target == null ? null : Hit(Center(target.transform as RectTransform));
         bool covered = top != null && !top.transform.IsChildOf(target.transform) && Order(top) > Order(target);
-        if (target == null || !Reachable(target) || covered || MonoSingleton<BlockRayCastMgr>.Instance.IsBlocking)
+        if (target == null || !Reachable(target) || covered || !OnScreen(target) || !RaycastsPass(target, Center(target.transform as RectTransform))
+            || MonoSingleton<BlockRayCastMgr>.Instance.IsBlocking)
         {
             Console.WriteLine("nothing to click: " + name);
             Frames(1);
@@ -137,22 +138,9 @@ public static class Host
         }
     }
 
-    private static bool Reachable(Selectable s)
-    {
-        if (!s.interactable)
-        {
-            return false;
-        }
-        for (Transform t = s.transform; t != null; t = t.parent)
-        {
-            CanvasGroup g = t.gameObject.GetComponent<CanvasGroup>();
-            if (g != null && (!g.blocksRaycasts || !g.interactable))
-            {
-                return false;
-            }
-        }
-        return true;
-    }
+    private static bool Reachable(Selectable s) => s.interactable && s.GetComponentsInParent<CanvasGroup>().All(g => g.blocksRaycasts && g.interactable);
+
+    private static bool OnScreen(Component c) => new Rect(0, 0, Screen.width, Screen.height).Contains(Center(c.transform as RectTransform));
 
     public static void Tap(Vector2 p)
     {
@@ -169,9 +157,11 @@ public static class Host
     {
         PointerDown(from);
         Frames(1 + holdFrames);
+        ScrollRect scroll = pressed?.GetComponentInParent<ScrollRect>();
         for (int i = 1; i <= 5; i++)
         {
             Input.SetPointer(from + (to - from) * (i / 5f), true);
+            scroll?.OnDrag((to - from) / 5);
             Frames(1);
         }
         PointerUp(to, false);
@@ -232,21 +222,14 @@ public static class Host
     /// in the hierarchy.
     /// </summary>
     public static Graphic Hit(Vector2 p) => Live().SelectMany(g => g.GetComponents<Graphic>())
-        .Where(g => g.raycastTarget && g.isActiveAndEnabled && ScreenRect(g.rectTransform).Contains(p) && RaycastsPass(g))
+        .Where(g => g.raycastTarget && g.isActiveAndEnabled && ScreenRect(g.rectTransform).Contains(p) && RaycastsPass(g, p))
         .OrderBy(Order).LastOrDefault();
 
-    private static bool RaycastsPass(Component c)
-    {
-        for (Transform t = c.transform; t != null; t = t.parent)
-        {
-            CanvasGroup g = t.gameObject.GetComponent<CanvasGroup>();
-            if (g != null && !g.blocksRaycasts)
-            {
-                return false;
-            }
-        }
-        return true;
-    }
+    /// <summary>
+    /// A canvas group may stop raycasts, and a scroll view clips what lies outside it.
+    /// </summary>
+    private static bool RaycastsPass(Component c, Vector2 p) => c.GetComponentsInParent<CanvasGroup>().All(g => g.blocksRaycasts)
+        && c.GetComponentsInParent<ScrollRect>().All(s => ScreenRect(s.transform as RectTransform).Contains(p));
 
     private static readonly Dictionary<GameObject, int> drawOrder = new Dictionary<GameObject, int>();
 
@@ -271,12 +254,7 @@ public static class Host
         return list;
     }
 
-    public static Rect ScreenRect(RectTransform rt)
-    {
-        var c = new Vector3[4];
-        rt.GetWorldCorners(c);
-        return new Rect(c[0].x, c[0].y, c[2].x - c[0].x, c[2].y - c[0].y);
-    }
+    public static Rect ScreenRect(RectTransform rt) => Utilities.GetScreenCoordinates(rt);
 
     public static Vector2 Center(RectTransform rt) => ScreenRect(rt).center;
 

@@ -49,11 +49,12 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Quits and starts again on the same data folder.
+    /// Sends the game to the background, where the system ends it, and starts it again on the same
+    /// data folder.
     /// </summary>
     protected void Restart()
     {
-        Host.Quit();
+        Do("pause");
         StartAtMain();
     }
 

@@ -82,9 +82,9 @@ namespace UnityEngine
         /// </summary>
         public static void Reset()
         {
-            foreach (GameObject go in Roots())
+            for (GameObject[] roots = Roots(); roots.Length > 0; roots = Roots())
             {
-                DestroyNow(go);
+                Array.ForEach(roots, DestroyNow);
             }
             objects.Clear();
             Coroutines.Clear();

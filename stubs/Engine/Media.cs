@@ -17,7 +17,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
+        private AudioClip current;
         public float volume = 1f;
         public float pitch = 1f;
         public bool playOnAwake = true;
@@ -27,6 +27,19 @@ namespace UnityEngine
         private bool paused;
 
         public bool isPlaying => playing && !paused;
+
+        /// <summary>
+        /// Another clip stops the one playing.
+        /// </summary>
+        public AudioClip clip
+        {
+            get => current;
+            set
+            {
+                playing &= value == current;
+                current = value;
+            }
+        }
 
         public void Play()
         {

@@ -333,6 +333,8 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
+
+        public T[] GetComponentsInParent<T>() => owner.GetComponentsInParent<T>();
     }
 
     public class Behaviour : Component

@@ -344,6 +344,14 @@ namespace UnityEngine.UI
             get => Range <= 0 ? 1f : 1f - content.anchoredPosition.y / Range;
             set => content.anchoredPosition = new Vector2(content.anchoredPosition.x, Mathf.Max(0, Range) * (1f - value));
         }
+
+        /// <summary>
+        /// A drag over the view moves the content with the pointer, within its range.
+        /// </summary>
+        public void OnDrag(Vector2 delta)
+        {
+            content.anchoredPosition = new Vector2(content.anchoredPosition.x, Mathf.Clamp(content.anchoredPosition.y + delta.y, 0, Mathf.Max(0, Range)));
+        }
     }
 
     /// <summary>

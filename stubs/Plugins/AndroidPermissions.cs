@@ -17,9 +17,26 @@ public class AndroidPermissionCallback
 public static class AndroidPermissionsManager
 {
     static readonly HashSet<string> granted = new HashSet<string>();
+    static string device;
     public static bool DenyRequests;
 
-    public static bool IsPermissionGranted(string permission) => granted.Contains(permission);
+    /// <summary>
+    /// Grants belong to one install: a new data folder starts with none.
+    /// </summary>
+    static HashSet<string> Granted
+    {
+        get
+        {
+            if (device != UnityEngine.Application.persistentDataPath)
+            {
+                device = UnityEngine.Application.persistentDataPath;
+                granted.Clear();
+            }
+            return granted;
+        }
+    }
+
+    public static bool IsPermissionGranted(string permission) => Granted.Contains(permission);
 
     public static void RequestPermission(string[] permissions, AndroidPermissionCallback callback)
     {
@@ -31,7 +48,7 @@ public static class AndroidPermissionsManager
                 callback?.OnDenied?.Invoke(permission);
                 continue;
             }
-            granted.Add(permission);
+            Granted.Add(permission);
             Console.WriteLine("[Permission] granted " + permission);
             callback?.OnGranted?.Invoke(permission);
         }
