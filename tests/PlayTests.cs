@@ -42,6 +42,7 @@ public class PlayTests : GameTest
 
         Do("wait 3");
         Assert.Equal("Play", Engine.ActiveScene);
+        Assert.True(Said.Split("[Sound] item_click").Length > 3, "the fireworks sound as their particles are born");
         Do("wait 1.5");
         Assert.Equal("Complete", Engine.ActiveScene);
         Assert.Equal("Apple", TextOf("PictureName"));
