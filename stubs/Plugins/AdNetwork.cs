@@ -3,19 +3,9 @@ using System;
 
 public static class AdNetwork
 {
-    public static bool BannerVisible;
+    public static void ShowBanner() => Console.WriteLine("[Ad] banner shown");
 
-    public static void ShowBanner()
-    {
-        BannerVisible = true;
-        Console.WriteLine("[Ad] banner shown");
-    }
-
-    public static void HideBanner()
-    {
-        BannerVisible = false;
-        Console.WriteLine("[Ad] banner hidden");
-    }
+    public static void HideBanner() => Console.WriteLine("[Ad] banner hidden");
 
     public static void ShowInterstitial() => Console.WriteLine("[Ad] interstitial shown");
 
