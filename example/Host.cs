@@ -106,15 +106,17 @@ public static class Host
         .Where(s => s.name == name && s.isActiveAndEnabled).ToArray();
 
     /// <summary>
-    /// What a tap on that button or toggle does: nothing while it can't take the tap, or while
-    /// something drawn over it in a higher canvas catches it.
+    /// What a tap on the centre of that button or toggle does: nothing while it can't take the tap,
+    /// lies off the screen or outside its scroll view, or something drawn over it catches the tap.
     /// </summary>
     public static bool Click(string name, int nth = 1)
     {
         Selectable target = Find(name).Skip(nth - 1).FirstOrDefault();
-        Graphic top = target == null ? null : Hit(Center(target.transform as RectTransform));
+        Vector2 center = target == null ? Vector2.zero : Center(target.transform as RectTransform);
+        Graphic top = target == null ? null : Hit(center);
         bool covered = top != null && !top.transform.IsChildOf(target.transform) && Order(top) > Order(target);
-        if (target == null || !Reachable(target) || covered || !OnScreen(target) || !RaycastsPass(target, Center(target.transform as RectTransform))
+        bool onScreen = new Rect(0, 0, Screen.width, Screen.height).Contains(center);
+        if (target == null || !Reachable(target) || covered || !onScreen || !RaycastsPass(target, center)
             || MonoSingleton<BlockRayCastMgr>.Instance.IsBlocking)
         {
             Console.WriteLine("nothing to click: " + name);
@@ -139,8 +141,6 @@ public static class Host
     }
 
     private static bool Reachable(Selectable s) => s.interactable && s.GetComponentsInParent<CanvasGroup>().All(g => g.blocksRaycasts && g.interactable);
-
-    private static bool OnScreen(Component c) => new Rect(0, 0, Screen.width, Screen.height).Contains(Center(c.transform as RectTransform));
 
     public static void Tap(Vector2 p)
     {
