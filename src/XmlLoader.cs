@@ -10,8 +10,6 @@ public static class XmlLoader
     {
         TextAsset textAsset = Resources.Load<TextAsset>(path);
         XmlDocument xmlDocument = new XmlDocument();
-        // A null resolver keeps LoadXml from fetching external DTDs or entities.
-        xmlDocument.XmlResolver = null;
         xmlDocument.LoadXml(textAsset.text);
         return xmlDocument;
     }

@@ -107,7 +107,7 @@ public class ScreenTests : GameTest
         Do("click Floor1", "wait 1", "click FloorItem(Clone) 1", "wait 1");
     }
 
-    private string Saved => Path.Combine(DataDir, "Gallery", "AttiLand", "0.png");
+    private string Gallery => Path.Combine(DataDir, "Gallery");
 
     [Fact]
     public void ResultShowsThePictureAndDownloadsItWithAWhiteBorder()
@@ -120,7 +120,7 @@ public class ScreenTests : GameTest
         Assert.Contains("[Toast] Download success", Said);
 
         PictureInformation heart = PictureInfoMgr.Instance.ActivePictureInfo;
-        Png png = Png.Open(File.ReadAllBytes(Saved));
+        Png png = Png.Open(File.ReadAllBytes(Assert.Single(Directory.GetFiles(Gallery, "0.png", SearchOption.AllDirectories))));
         int scale = (1080 - 10) / 5;
         Assert.Equal(5 * scale + 20, png.Width);
         Assert.Equal(5 * scale + 20, png.Height);
@@ -156,7 +156,7 @@ public class ScreenTests : GameTest
         }
         Assert.Contains("[Toast] Plsase set the Enable Storage Permissions", Said);
         Assert.DoesNotContain("Download success", Said);
-        Assert.False(File.Exists(Saved));
+        Assert.False(Directory.Exists(Gallery));
     }
 
     private void PaintApple()

@@ -46,7 +46,6 @@ namespace UnityEngine
         }
 
         public static void Reload() => values = null;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0)
             => Values.TryGetValue(key, out var v) && v.type == 'i' ? int.Parse(v.value, CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "")
@@ -140,8 +139,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine("[Debug] " + message);
-        public static void LogWarning(object message) => Console.WriteLine("[Warning] " + message);
         public static void LogError(object message) => Console.WriteLine("[Error] " + message);
     }
 
@@ -178,7 +175,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; }
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
         public TextAsset(string text)
         {
             this.text = text ?? "";

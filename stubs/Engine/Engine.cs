@@ -412,8 +412,6 @@ namespace UnityEngine
         public static Touch[] touches { get; private set; } = new Touch[0];
         public static int touchCount => touches.Length;
 
-        public static Touch GetTouch(int index) => touches[index];
-
         public static bool GetMouseButtonDown(int button) => button == 0 && held && !wasHeld;
 
         public static bool GetMouseButtonUp(int button) => button == 0 && !held && wasHeld;

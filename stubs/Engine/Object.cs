@@ -376,19 +376,7 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine != null)
-            {
-                coroutine.done = true;
-            }
-        }
-
-        public void StopAllCoroutines() => Engine.Coroutines.ForEach(c => c.done |= c.owner == this);
-
         public void Invoke(string methodName, float time) => Engine.Invokes.Add((this, methodName, Time.time + time));
-
-        public void CancelInvoke() => Engine.Invokes.RemoveAll(i => i.Item1 == this);
     }
 
     public sealed class Coroutine
@@ -466,8 +454,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
 
-        public Transform GetChild(int index) => children[index];
-
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public virtual Vector3 localPosition
@@ -535,8 +521,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
     }
 
     /// <summary>

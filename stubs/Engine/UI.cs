@@ -90,8 +90,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
 
-        public void RemoveAllListeners() => listeners.Clear();
-
         protected override void ClearListeners() => listeners = new List<UnityAction>();
 
         public void Invoke()
