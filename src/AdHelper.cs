@@ -30,6 +30,7 @@ public class AdHelper : MonoSingleton<AdHelper>
     /// </summary>
     public void StartTimer()
     {
+        Timer.Cancel(_timer);
         isReady = false;
         timeRemaining = TARGET_DURATION_SEC;
         _startTime = DateTime.Now;

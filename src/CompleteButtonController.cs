@@ -177,14 +177,23 @@ public class CompleteButtonController : MonoBehaviour
 
         newT.Apply();
 
+        bool saved = true;
         NativeGallery.SaveImageToGallery(newT, "AttiLand", rgh,
             error =>
             {
+                saved = false;
                 ToastPlugin.ToastHelper.ShowToast(error, false);
             });
 
-        // This toast shows whatever the save callback reports.
-        ToastPlugin.ToastHelper.ShowToast("Download success", false);
+        // The success toast shows only when the save callback reported no error.
+        if (saved)
+        {
+            ToastPlugin.ToastHelper.ShowToast("Download success", false);
+        }
+
+        Destroy(source);
+        Destroy(texture);
+        Destroy(newT);
 
         isProgressing = false;
     }

@@ -58,8 +58,7 @@ public class Floor3EffectController : MonoBehaviour
 
     private void PlayEffect(List<Floor3Effect> nonPlayingEffects)
     {
-        // Needs at least two idle effects, so the last idle one is never started.
-        if(nonPlayingEffects != null && nonPlayingEffects.Count > 1)
+        if(nonPlayingEffects != null && nonPlayingEffects.Count > 0)
         {
             int index = Random.Range(0, nonPlayingEffects.Count);
 
