@@ -112,7 +112,7 @@ public class CompleteButtonController : MonoBehaviour
 
         yield return null;
 
-        string rgh = MonoSingleton<PictureInfoMgr>.Instance.ActivePictureInfo.Index.ToString() + ".png";
+        string fileName = MonoSingleton<PictureInfoMgr>.Instance.ActivePictureInfo.Index.ToString() + ".png";
 
         Texture2D source = TextureMgr.GenerateAllColorTexture(MonoSingleton<PictureInfoMgr>.Instance.ActivePictureInfo);
         Texture2D texture
@@ -178,7 +178,7 @@ public class CompleteButtonController : MonoBehaviour
         newT.Apply();
 
         bool saved = true;
-        NativeGallery.SaveImageToGallery(newT, "AttiLand", rgh,
+        NativeGallery.SaveImageToGallery(newT, "AttiLand", fileName,
             error =>
             {
                 saved = false;

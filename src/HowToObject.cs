@@ -79,9 +79,9 @@ public class HowToObject : MonoBehaviour
 
         // Picks uniformly among all root children; a file with no children leaves Count at 0 and
         // the indexer fails.
-        int text = Random.Range(0, xmlNode.Count);
+        int index = Random.Range(0, xmlNode.Count);
 
-        StartCoroutine(TextAnimation(this.text, xmlNode[text].SelectSingleNode(nodeHeader).InnerText));
+        StartCoroutine(TextAnimation(text, xmlNode[index].SelectSingleNode(nodeHeader).InnerText));
     }
 
     private IEnumerator TextAnimation(Text text, string str)

@@ -53,11 +53,11 @@ public class IntroAniController : MonoBehaviour
 
         // Captions are one '/'-separated string. Extra entries beyond the Text count throw, and
         // fewer leave later Texts with their prefab text.
-        string[] xmlNodeList = xmlDocument.DocumentElement.SelectSingleNode(nodeHeader).InnerText.Split('/');
+        string[] captions = xmlDocument.DocumentElement.SelectSingleNode(nodeHeader).InnerText.Split('/');
         
-        for(int i = 0; i < xmlNodeList.Length; i++)
+        for(int i = 0; i < captions.Length; i++)
         {
-            texts[i].text = xmlNodeList[i];
+            texts[i].text = captions[i];
         }
 
         yield return new WaitForSeconds(0.5f);

@@ -47,12 +47,11 @@ public class ZoomController : MonoBehaviour
         Touch[] touches = Input.touches;
         Vector3 prevPos0 = touches[0].position - touches[0].deltaPosition;
         Vector3 prevPos1 = touches[1].position - touches[1].deltaPosition;
-        // prevDis holds the current distance and distance the previous one, so difference is
-        // positive when the fingers spread. Example: 300 to 310 apart adds 10 * 0.01 = 0.1 before
-        // the resolution ratio.
-        float prevDis = Vector2.Distance(touches[0].position, touches[1].position);
-        float distance = Vector2.Distance(prevPos0, prevPos1);
-        float difference = prevDis - distance;
+        // difference is positive when the fingers spread. Example: 300 to 310 apart adds
+        // 10 * 0.01 = 0.1 before the resolution ratio.
+        float distance = Vector2.Distance(touches[0].position, touches[1].position);
+        float prevDistance = Vector2.Distance(prevPos0, prevPos1);
+        float difference = distance - prevDistance;
         float zoomScale = Mathf.Clamp(_target.localScale.x + difference * zoomPower * resolutionMoveRatio, minScale, MaxZoom);
         float zoomDifference = zoomScale - CurrentZoom;
         Vector2 touchMidPoint = touches[0].position + (touches[1].position - touches[0].position) / 2f;
