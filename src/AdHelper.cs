@@ -92,7 +92,7 @@ public class AdHelper : MonoSingleton<AdHelper>
 
     private void OnApplicationFocus(bool isGameFocus)
     {
-        if (isGameFocus && isPaused && isPaused)
+        if (isGameFocus && isPaused)
         {
             RefreshTimer();
             isPaused = false;

@@ -44,13 +44,13 @@ public class CompleteHowToPopup : Popup
     {
         XmlDocument xmlDoc = XmlLoader.Read("Xml/HowTo");
 
-        // Language 1 is English and 2 is Japanese; any other value uses Korean.
+        // Korean is the fallback for any language other than English or Japanese.
         string path = "./kor";
-        if (SettingMgr.Language == 1)
+        if (SettingMgr.Language == (int)SettingMgr.LanguageEnum.ENGLISH)
         {
             path = "./eng";
         }
-        else if (SettingMgr.Language == 2)
+        else if (SettingMgr.Language == (int)SettingMgr.LanguageEnum.JAPAN)
         {
             path = "./jap";
         }

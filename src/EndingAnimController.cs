@@ -76,11 +76,11 @@ public class EndingAnimController : MonoBehaviour
         XmlDocument xmlDoc = XmlLoader.Read(XML_PATH);
 
         string path = "./kor";
-        if (SettingMgr.Language == 1)
+        if (SettingMgr.Language == (int)SettingMgr.LanguageEnum.ENGLISH)
         {
             path = "./eng";
         }
-        else if (SettingMgr.Language == 2)
+        else if (SettingMgr.Language == (int)SettingMgr.LanguageEnum.JAPAN)
         {
             path = "./jap";
         }

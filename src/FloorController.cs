@@ -66,7 +66,7 @@ public class FloorController : MonoBehaviour
 
         // Truncates toward zero, e.g. 7 of 20 done with 10 objects gives (7/20)*10 = 3.5, so 3
         // objects show. An empty floor divides by zero here.
-        int activeCount = (int)((((float)completeItemCount) / ((float)floorPictureInfo.Count)) * coloringObjects.Length);
+        int activeCount = (int)((float)completeItemCount / floorPictureInfo.Count * coloringObjects.Length);
 
         for (int i = 0; i < activeCount; i++)
         {

@@ -19,7 +19,7 @@ public class HowToObject : MonoBehaviour
     /// </summary>
     public static bool HaveSeen
     {
-        get { return PlayerPrefs.GetInt("HaveSeen", 0) == 1 ? true : false; }
+        get { return PlayerPrefs.GetInt("HaveSeen", 0) == 1; }
         set { PlayerPrefs.SetInt("HaveSeen", 1); }
     }
 

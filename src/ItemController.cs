@@ -198,7 +198,7 @@ public class ItemController : MonoBehaviour
 
     private void GetReward()
     {
-        RemainingPaint += 5;
+        RemainingPaint += REWARD_PAINT_AMOUNT;
         SetRemainingPaintText();
     }
 }

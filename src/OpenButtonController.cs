@@ -31,7 +31,7 @@ public class OpenButtonController : MonoBehaviour
             return;
         }
 
-        string sceneName = MonoSingleton<SettingMgr>.Instance.IsFirstPlay ? "Intro" : "Main"; ;
+        string sceneName = MonoSingleton<SettingMgr>.Instance.IsFirstPlay ? "Intro" : "Main";
         MonoSingleton<SceneMgr>.Instance.LoadScene(sceneName);
     }
     

@@ -119,7 +119,7 @@ public class PlayController : MonoBehaviour
         // MaxZoom of 1/readyScale lets zoom undo that shrink, up to 70 units per cell.
         pictureContent.sizeDelta = new Vector2(pictureOriginalWidth, pictureOriginalHeight);
         pictureContent.localScale = new Vector3(readyScale, readyScale, 1);
-        zoomController.MaxZoom = 1 / (readyScale);
+        zoomController.MaxZoom = 1 / readyScale;
 
         colorNumbersText.PictureInfo = pictureInfo;
         UpdateNumbers();

@@ -33,12 +33,12 @@ public class SettingMgr : MonoSingleton<SettingMgr>
             switch (Application.systemLanguage)
             {
                 case SystemLanguage.Korean:
-                    return 0;
+                    return (int)LanguageEnum.KOREA;
                 case SystemLanguage.Japanese:
-                    return 2;
+                    return (int)LanguageEnum.JAPAN;
             }
 
-            return 1;
+            return (int)LanguageEnum.ENGLISH;
         }
     }
 

@@ -75,7 +75,7 @@ public class SoundMgr : MonoSingleton<SoundMgr>
             {
                 // Dictionary.Add throws on a duplicate key, so clip names must be unique within
                 // each array.
-                efxDictionary.Add(efxClips[i].name, efxClips[i] as AudioClip);
+                efxDictionary.Add(efxClips[i].name, efxClips[i]);
             }
         }
 
@@ -83,7 +83,7 @@ public class SoundMgr : MonoSingleton<SoundMgr>
         {
             for (int i = 0; i < bgmClips.Length; i++)
             {
-                bgmDictionary.Add(bgmClips[i].name, bgmClips[i] as AudioClip);
+                bgmDictionary.Add(bgmClips[i].name, bgmClips[i]);
             }
         }
     }
